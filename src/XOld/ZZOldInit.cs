@@ -1,0 +1,7 @@
+namespace DradaTo.XOld {
+	/// <summary>
+	/// Empty class with no members.
+	/// </summary>
+	class ZZOldInit {
+	}
+}
