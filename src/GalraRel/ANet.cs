@@ -13,6 +13,16 @@ namespace DradaTo.GalraRel
         /// Adapter description prefixes that mark the dedicated link; matching ignores case and
         /// only needs the description to start with one of them.
         /// </summary>
+        /// <summary>
+        /// route_prepare results that leave the intranet reachable: 1 routes set beside the
+        /// internet, 4 the link is the default gateway (On-link).
+        /// </summary>
+        public static class RoType
+        {
+            public const int SsIn = 1;
+            public const int Dg = 4;
+        }
+
         static List<string> xcnnlist = new List<string>(new string[] { "SABT1", "SABT2", "SABT3", "SABT4", "xwin1", "xwin4" });
 
         public static void route_fresh(StringBuilder sb)
@@ -449,5 +459,19 @@ namespace DradaTo.GalraRel
             }
         }
 
+    }
+
+    /// <summary>
+    /// One parsed row of the route table; aaferrror is "" when the row parsed.
+    /// </summary>
+    public class xosrout
+    {
+        public string aaferrror;
+        public string aasrc;
+        public string NetxDest;
+        public string NetxMask;
+        public string Gateway;
+        public string Interface;
+        public int Metric;
     }
 }
