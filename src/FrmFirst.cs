@@ -249,15 +249,16 @@ namespace DradaTo
         {
         }
         /// <summary>
-        /// Closing the window only hides it to the tray unless mvar_bExitFlag is set. Only the tray
-        /// Exit item sets it, so the close button leaves the process running. The log is flushed on
-        /// every close attempt, including cancelled ones.
+        /// Closing the window by the user only hides it to the tray unless mvar_bExitFlag is set.
+        /// Only the tray Exit item sets it, so the close button leaves the process running; a
+        /// shutdown, logoff or any other close reason lets the close go through. The log is
+        /// flushed on every close attempt, including cancelled ones.
         /// </summary>
         private void evt_Frm_FormClosing(object sender, FormClosingEventArgs e)
         {
             XApp.log_dump();
 
-            if (!mvar_bExitFlag)
+            if (!mvar_bExitFlag && e.CloseReason == CloseReason.UserClosing)
             {
                 this.Hide();
                 mf_notico.Visible = true;

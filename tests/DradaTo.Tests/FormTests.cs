@@ -101,6 +101,10 @@ namespace DradaTo.Tests {
 			click("tsmShow");
 			Assert.True(mform.Visible);
 
+			FormClosingEventArgs shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+			TestRun.Call(mform, "evt_Frm_FormClosing", mform, shutdown);
+			Assert.False(shutdown.Cancel);
+
 			click("tsmExit");
 			Assert.True(mform.IsDisposed);
 		}
