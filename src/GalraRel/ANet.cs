@@ -62,6 +62,7 @@ namespace DradaTo.GalraRel
                 System.Windows.Forms.Application.DoEvents();
             }
             while (!pProcess.WaitForExit(1000));
+            pProcess.Dispose();
         }
 
 
@@ -159,6 +160,7 @@ namespace DradaTo.GalraRel
             // Output is read to the end before the process is waited on, so a full pipe cannot
             // stall the child.
             string output = pProcess.StandardOutput.ReadToEnd();
+            pProcess.Dispose();
             sb.AppendLine(output);
         }
 
@@ -172,6 +174,7 @@ namespace DradaTo.GalraRel
             pProcess.StartInfo.StandardOutputEncoding = System.Text.Encoding.ASCII;
             pProcess.Start();
             string output = pProcess.StandardOutput.ReadToEnd();
+            pProcess.Dispose();
             sb.AppendLine(output);
             return output;
         }
@@ -322,10 +325,14 @@ namespace DradaTo.GalraRel
                     if (!line.Contains("172.17.0.0") && !line.Contains("127.0.0.1"))
                     {
                         string[] scols = line.Split(' ');
+                        // Rows with fewer than five columns (the default-gateway line, persistent
+                        // routes) carry no metric and are passed over.
+                        if (scols.Length < 5)
+                            continue;
                         gw_old = scols[2];
                         sb.AppendLine("cand-gw=" + gw_old);
-                        // int.Parse throws if the fifth column is missing or not numeric, and that
-                        // exception is not caught here.
+                        // int.Parse throws if the fifth column is not numeric, and that exception
+                        // is not caught here.
                         stsNet.iMetirc = int.Parse(scols[4]);
                     }
                 }

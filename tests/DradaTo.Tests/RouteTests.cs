@@ -42,5 +42,19 @@ namespace DradaTo.Tests {
 			File.WriteAllText("route-table.txt", "0.0.0.0 0.0.0.0 192.0.2.1 192.0.2.10 25\n");
 			Assert.Null(ANet.GetGateway(new StringBuilder(), new StateNet(), null));
 		}
+
+		[Fact]
+		public void GetGatewayXpPassesOverRowsWithoutAMetric() {
+			TestRun.Enter();
+			File.WriteAllText("route-table.txt",
+				"0.0.0.0 0.0.0.0 172.17.1.1 172.17.1.10 30\n" +
+				"10.1.0.0 255.255.0.0 172.17.9.9 1\n" +
+				"Default Gateway: 172.17.9.9\n");
+			StateNet stsNet = new StateNet();
+
+			Assert.Equal("172.17.1.1", ANet.GetGatewayXp(new StringBuilder(), stsNet));
+			Assert.Equal(30, stsNet.iMetirc);
+		}
+
 	}
 }
