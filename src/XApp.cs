@@ -61,7 +61,8 @@ namespace DradaTo {
 			stsApp.last_run = 0;
 
 
-			string strpFix = System.Environment.ExpandEnvironmentVariables(@"%ProgramW6432%"); // browser look
+			// ProgramW6432 is not defined on 32-bit Windows, where ProgramFiles is the one folder.
+			string strpFix = System.Environment.GetEnvironmentVariable("ProgramW6432") ?? System.Environment.ExpandEnvironmentVariables(@"%ProgramFiles%"); // browser look
 			string strpFix86 = System.Environment.ExpandEnvironmentVariables(@"%ProgramFiles(x86)%");// browser look
 			stsNet.bOsXp = ANet.IsXp();
 			stsApp.progfPath = strpFix;
@@ -81,7 +82,8 @@ namespace DradaTo {
 			stsApp.systemPath = AOS.fifo_dirend(stsApp.systemPath);
 			stsApp.hostsPath = AOS.fifo_dirend(stsApp.hostsPath);
 			stsApp.progfPath = AOS.fifo_dirend(stsApp.progfPath);
-			// Built from the 64-bit program files folder, not the x86 one.
+			// Built from the 64-bit program files folder (the only one on 32-bit Windows), not the
+			// x86 one.
 			stsApp.sfp_iexp = stsApp.progfPath + "Internet Explorer\\iexplore.exe";
 
 			return string.Empty;

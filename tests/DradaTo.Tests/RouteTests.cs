@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 
@@ -56,5 +57,21 @@ namespace DradaTo.Tests {
 			Assert.Equal(30, stsNet.iMetirc);
 		}
 
+		[Fact]
+		public void ReadyAppTakesProgramFilesWhereProgramW6432IsMissing() {
+			string w6432 = Environment.GetEnvironmentVariable("ProgramW6432");
+			string progf = Environment.GetEnvironmentVariable("ProgramFiles");
+			Environment.SetEnvironmentVariable("ProgramW6432", null);
+			Environment.SetEnvironmentVariable("ProgramFiles", "C:\\Program Files");
+			try {
+				StateApp stsApp = new StateApp();
+				XApp.ready_app(stsApp, new StateNet());
+				Assert.Equal("C:\\Program Files\\Internet Explorer\\iexplore.exe", stsApp.sfp_iexp);
+			}
+			finally {
+				Environment.SetEnvironmentVariable("ProgramW6432", w6432);
+				Environment.SetEnvironmentVariable("ProgramFiles", progf);
+			}
+		}
 	}
 }
