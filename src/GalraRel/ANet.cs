@@ -13,6 +13,8 @@ namespace DradaTo.GalraRel
         /// Adapter description prefixes that mark the dedicated link; matching ignores case and
         /// only needs the description to start with one of them.
         /// </summary>
+        static List<string> xcnnlist = new List<string>(new string[] { "SABT1", "SABT2", "SABT3", "SABT4", "xwin1", "xwin4" });
+
         /// <summary>
         /// route_prepare results that leave the intranet reachable: 1 routes set beside the
         /// internet, 4 the link is the default gateway (On-link).
@@ -22,8 +24,6 @@ namespace DradaTo.GalraRel
             public const int SsIn = 1;
             public const int Dg = 4;
         }
-
-        static List<string> xcnnlist = new List<string>(new string[] { "SABT1", "SABT2", "SABT3", "SABT4", "xwin1", "xwin4" });
 
         public static void route_fresh(StringBuilder sb)
         {
