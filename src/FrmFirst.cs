@@ -330,10 +330,10 @@ namespace DradaTo
 
                 // The browser opens before the result is checked, so the page opens whatever
                 // route_prepare returned.
-                System.Diagnostics.Process.Start("iexplore.exe", webxaddr);
+                System.Diagnostics.Process.Start(AOS.progf_iexpl_app, webxaddr);
 
                 //Application act
-                if (result == 1)
+                if (result == ANet.RoType.SsIn)
                 { 
                     // Result 1: the service and the internet both work; the window goes back to
                     // the tray.
@@ -446,7 +446,7 @@ namespace DradaTo
 
         private void linkURLcheck_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            System.Diagnostics.Process.Start("https://google.com");
+            System.Diagnostics.Process.Start(ACnst.urlws_google);
         }
 
         private void linkURLcontact_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -467,7 +467,7 @@ namespace DradaTo
         private void linkURLVpn2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
 
-            System.Diagnostics.Process.Start("iexplore.exe", "https://newra.ssaa.ir/");
+            System.Diagnostics.Process.Start(AOS.progf_iexpl_app, "https://newra.ssaa.ir/");
         }
 
         private void btnURLvpn1_Click(object sender, EventArgs e)

@@ -84,7 +84,7 @@ namespace DradaTo {
 			stsApp.progfPath = AOS.fifo_dirend(stsApp.progfPath);
 			// Built from the 64-bit program files folder (the only one on 32-bit Windows), not the
 			// x86 one.
-			stsApp.sfp_iexp = stsApp.progfPath + "Internet Explorer\\iexplore.exe";
+			stsApp.sfp_iexp = stsApp.progfPath + AOS.progf_iexpl_full;
 
 			return string.Empty;
 		}

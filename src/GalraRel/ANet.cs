@@ -27,7 +27,7 @@ namespace DradaTo.GalraRel
 
         public static void route_fresh(StringBuilder sb)
         {
-            route_Delete(sb, "10.1.0.0");
+            route_Delete(sb, ACnst.dnaaa_ip_10_1);
         }
 
         public static bool IsXp()
@@ -402,7 +402,7 @@ namespace DradaTo.GalraRel
             if (string.IsNullOrWhiteSpace(stsNet.ifGateway))
                 return 3;
             if ("On-link".Equals(stsNet.ifGateway, StringComparison.OrdinalIgnoreCase))
-                return 4;
+                return RoType.Dg;
 
             sb.AppendLine("===begin routing");
             ANet_endp_bulk bulk = stsApp.endp_bulk;
@@ -415,10 +415,10 @@ namespace DradaTo.GalraRel
                 // is recreated.
                 route_Delete(sb, arap.sip);
             }
-            route_Delete(sb, "10.1.0.0");
-            route_Add(sb, stsNet, "10.1.0.0", "mask 255.255.0.0");
+            route_Delete(sb, ACnst.dnaaa_ip_10_1);
+            route_Add(sb, stsNet, ACnst.dnaaa_ip_10_1, "mask " + ACnst.dnaaa_mask_ffff);
             sb.AppendLine("===end routing");
-            return 1;
+            return RoType.SsIn;
         }
 
         /// <summary>
