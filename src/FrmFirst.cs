@@ -117,7 +117,7 @@ namespace DradaTo
             //--| PictureBox : ico
             this.pictureBox1.Size = new System.Drawing.Size(220,220);
             // Stretched to fill the 220 x 220 box, whatever the size of the resource.
-            this.pictureBox1.Image = ((System.Drawing.Image)(global::DradaTo.Properties.Resources.AppFull0));
+            this.pictureBox1.Image = global::DradaTo.Properties.Resources.AppFull0;
             this.pictureBox1.SizeMode = PictureBoxSizeMode.StretchImage;
 
             //--| create GUI objects

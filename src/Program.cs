@@ -35,7 +35,7 @@ namespace DradaTo {
 					StateApp stsApp = new StateApp();
 					StateNet stsNet = new StateNet();
 
-					var zt1 = XApp.ready_app(stsApp, stsNet);
+					XApp.ready_app(stsApp, stsNet);
 					var len = stsApp.endp_bulk.list_endpoint.Count;
 
 					logRef.logadd_event("pre1", "before-form--cntx-" + len.ToString());

@@ -102,32 +102,27 @@ namespace DradaTo {
 				return;
 			}
 
-			string str_fifo_zcmd_ping_run = fifo_zcmd_ping_run;
-			string str_fifo_zcmd_ping_out = fifo_zcmd_ping_out;
-			string str_fifo_zcmd_ping_txt = fifo_zcmd_ping_txt;
-
-
 			try {
-				if (File.Exists(str_fifo_zcmd_ping_run)) {
-					File.Delete(str_fifo_zcmd_ping_run);
+				if (File.Exists(fifo_zcmd_ping_run)) {
+					File.Delete(fifo_zcmd_ping_run);
 				}
-				if (File.Exists(str_fifo_zcmd_ping_out)) {
-					File.Delete(str_fifo_zcmd_ping_out);
+				if (File.Exists(fifo_zcmd_ping_out)) {
+					File.Delete(fifo_zcmd_ping_out);
 				}
-				if (File.Exists(str_fifo_zcmd_ping_txt)) {
-					File.Delete(str_fifo_zcmd_ping_txt);
+				if (File.Exists(fifo_zcmd_ping_txt)) {
+					File.Delete(fifo_zcmd_ping_txt);
 				}
 
 				StringBuilder sc1 = new StringBuilder();
 				ANet_xcmdhelper.xcmd_ping(sc1,
-				 str_fifo_zcmd_ping_out, "ping", stsApp.endp_bulk);
-				File.WriteAllText(str_fifo_zcmd_ping_run, sc1.ToString());
+				 fifo_zcmd_ping_out, "ping", stsApp.endp_bulk);
+				File.WriteAllText(fifo_zcmd_ping_run, sc1.ToString());
 
 
 				sc1 = new StringBuilder();
 				ANet_xcmdhelper.xcmd_help(sc1,
 				 stsApp.hostsPath, stsApp.endp_bulk);
-				File.WriteAllText(str_fifo_zcmd_ping_txt, sc1.ToString());
+				File.WriteAllText(fifo_zcmd_ping_txt, sc1.ToString());
 
 			}
 			catch {
