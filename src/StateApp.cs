@@ -22,7 +22,7 @@ namespace DradaTo {
 		public int ifId;
 		public string ifGateway =string.Empty;
 		public bool bOsXp;
-		public int iMetirc;
+		public int iMetric;
 	}
 
 

@@ -23,7 +23,7 @@ namespace DradaTo.GalraRel
         public const string urlws_helpc = @"https://portal.example/help";
         public const string urlws_helpc_title = "آموزش برنامه";
 
-        public const int net_imetirc = 1000;
+        public const int net_imetric = 1000;
         #endregion
 
         #region IP Intranet

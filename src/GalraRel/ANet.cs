@@ -333,7 +333,7 @@ namespace DradaTo.GalraRel
                         sb.AppendLine("cand-gw=" + gw_old);
                         // int.Parse throws if the fifth column is not numeric, and that exception
                         // is not caught here.
-                        stsNet.iMetirc = int.Parse(scols[4]);
+                        stsNet.iMetric = int.Parse(scols[4]);
                     }
                 }
             }
@@ -432,7 +432,7 @@ namespace DradaTo.GalraRel
             //metric xp; if  works only of order differs and no if
             if (stnet.bOsXp)
             {
-                cmd += string.Format(" -p add {0} {1}  {2} metric {3} ", routeIp, mask, stnet.ifGateway, stnet.iMetirc);
+                cmd += string.Format(" -p add {0} {1}  {2} metric {3} ", routeIp, mask, stnet.ifGateway, stnet.iMetric);
             }
             else
             {

@@ -54,7 +54,7 @@ namespace DradaTo.Tests {
 			StateNet stsNet = new StateNet();
 
 			Assert.Equal("172.17.1.1", ANet.GetGatewayXp(new StringBuilder(), stsNet));
-			Assert.Equal(30, stsNet.iMetirc);
+			Assert.Equal(30, stsNet.iMetric);
 		}
 
 		[Fact]
