@@ -291,9 +291,9 @@ namespace DradaTo
         }
         private void int_start(string webxaddr)
         {
-            int atc = msts_App.last_run;
+            int lastRun = msts_App.last_run;
 
-            bool provided = (atc == ANet.RoType.SsIn) || (atc == ANet.RoType.Dg);
+            bool provided = (lastRun == ANet.RoType.SsIn) || (lastRun == ANet.RoType.Dg);
 
             if (true)
             {
@@ -400,11 +400,11 @@ namespace DradaTo
             WindowState = System.Windows.Forms.FormWindowState.Normal;
 
             // Set focus
-            bool even = TopMost;
+            bool wasTopMost = TopMost;
             // Switching TopMost on and back to its old value brings the window to the front
             // without leaving it always on top.
             TopMost = true;
-            TopMost = even;
+            TopMost = wasTopMost;
 
             this.Show();
 

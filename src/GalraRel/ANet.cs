@@ -360,15 +360,15 @@ namespace DradaTo.GalraRel
             //===before-mywgw
             string gw_meth1 = null;
             sb.AppendLine("==========================before-gw_meth1");
-            var libx = mycnn_sip.Split(new string[] { "#" }, StringSplitOptions.None);
+            var sipParts = mycnn_sip.Split(new string[] { "#" }, StringSplitOptions.None);
 
             // "#a.b.c.d#" splits into three parts, so gw_meth1 is set only when the adapter has
             // exactly one IPv4 address; with two addresses ("#a#b#") there are four parts and it
             // stays null.
-            if (libx.Length == 3)
-                gw_meth1 = libx[1];
+            if (sipParts.Length == 3)
+                gw_meth1 = sipParts[1];
             sb.AppendLine("==================ret");
-            sb.AppendLine("len=" + libx.Length.ToString());
+            sb.AppendLine("len=" + sipParts.Length.ToString());
             sb.AppendLine(gw_meth1);
             sb.AppendLine("==========================after-gw_meth1");
 

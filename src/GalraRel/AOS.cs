@@ -90,11 +90,11 @@ namespace DradaTo.GalraRel
                     }
                     else
                     {
-                        string sfrro = fill_xline(xi);
-                        if (sfrro != string.Empty)
+                        string sfillerr = fill_xline(xi);
+                        if (sfillerr != string.Empty)
                         {
                             xi.xstatus = 3;//errored
-                            xi.serror = sfrro;
+                            xi.serror = sfillerr;
                         }
                         else
                         {
